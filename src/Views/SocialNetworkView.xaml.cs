@@ -1,0 +1,84 @@
+using CysaVik.Models;
+using CysaVik.Models.Enumeration;
+using CysaVik.Services.Interfaces;
+using CysaVik.ViewModels;
+using Microsoft.Practices.ServiceLocation;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CysaVik.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SocialNetworkView : ContentPage
+    {
+		public SocialNetworkViewModel viewModel;
+
+		private string ClientId = "YOUR_FACEBOOK_APP_ID";
+
+		private IIdentityService _identityService;
+
+		private ISessionService _sessionService;
+
+		private IFacebookManager _facebookManager;
+
+		public SocialNetworkView()
+		{
+			InitializeComponent();
+
+			_identityService = ServiceLocator.Current.GetInstance<IIdentityService>();
+			_sessionService = ServiceLocator.Current.GetInstance<ISessionService>();
+			_facebookManager = Xamarin.Forms.DependencyService.Get<IFacebookManager>();
+
+			BindingContext = viewModel = new SocialNetworkViewModel(this);
+
+			NativeLogin();
+		}
+
+        /// <summary>
+        /// async void lets the constructor start the login without waiting. Every failure must be
+        /// caught here, because nothing can await this method.
+        /// </summary>
+        private async void NativeLogin()
+        {
+            try
+            {
+                var _user = await _facebookManager.Login();
+
+                // A null user leaves this page open and shows no alert.
+                if (_user != null)
+                {
+                    // The local Id is a fresh Guid, and the network's own id goes in AppId. Fields
+                    // the network does not supply are empty strings, not null.
+                    var u = new User
+                    {
+                        Id = Guid.NewGuid().ToString(),
+                        AppId = _user.Id,
+                        Name = _user.Name,
+                        Email = _user.Email,
+                        LastName = "",
+                        SecondLastName = "",
+                        Password = "",
+                        UserType = UserType.Customer,
+                        UserCharge = "",
+                        NameCompany ="",
+                        UserCreated = _user.Name,
+                        ImageUrl = _user.ImageUrl
+                    };
+
+                    _identityService.DeleteUserDataAsync();
+                    _identityService.InsertUserDataAsync(u);
+
+                    _sessionService.AddToSession("isOption", "1");
+
+                    // Replacing MainPage instead of pushing leaves no back navigation to this
+                    // page.
+                    Application.Current.MainPage = new OptionsView();
+                }
+            }
+            catch (Exception error) {
+                await DisplayAlert(Constants.NameCompany, "Ocurrio un error", "OK");
+            }
+        }
+    }
+}
