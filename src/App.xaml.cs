@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using CysaVik.Services.Interfaces;
 using Xamarin.Forms;
 using DLToolkit.Forms.Controls;

@@ -46,6 +46,7 @@ namespace CysaVik.Models
             public const string TicketDisapproved = "El ticket se ha rechazado.";
             public const string TicketDeleteQuestion = "¿Desea eliminar el ticket?";
             public const string TicketDelete = "El ticket se ha eliminado.";
+            public const string TicketFinish = "El ticket se ha terminado.";
 
         }
     }

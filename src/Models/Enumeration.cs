@@ -40,5 +40,12 @@ namespace CysaVik.Models
             PickPhoto = 1,
             PickFile = 2
         }
+
+        public enum Option
+        {
+            Nuevos = 0,
+            Aceptados = 1,
+            Complados = 2
+        }
     }
 }

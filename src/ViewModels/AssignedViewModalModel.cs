@@ -4,10 +4,10 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
 using CysaVik.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Xamarin.Forms;
 
 namespace CysaVik.ViewModels

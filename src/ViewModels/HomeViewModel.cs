@@ -2,11 +2,12 @@ using System;
 using System.Collections.ObjectModel;
 using CysaVik.Helpers;
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
 using CysaVik.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Xamarin.Forms;
+using Menu = CysaVik.Models.Menu;
 
 namespace CysaVik.ViewModels
 {

@@ -1,10 +1,10 @@
 using System;
 using CysaVik.Helpers;
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
 using CysaVik.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Plugin.Settings;
 using Xamarin.Forms;
 
@@ -42,7 +42,7 @@ namespace CysaVik.ViewModels
                 var client = AuthenticationHelper.GetAuthenticatedClient();
 
 
-                var user = await client.Me.Request().GetAsync();
+                var user = await client.Me.GetAsync();
 
 
                 // Graph may leave fields empty; they become "" so that later code gets strings,

@@ -7,9 +7,9 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Plugin.Media;
@@ -457,7 +457,7 @@ namespace CysaVik.ViewModels
                 Ticket.Type = new TicketType { Id = Type.Id };
                 Ticket.IdCustomer = Constants.User.Id;
                 Ticket.UserCreated = Constants.User.Name;
-                Ticket.State = new StateTicket();
+                Ticket.State = new Models.StateTicket();
 
                 return await _ticketService.Add(Ticket);
             }

@@ -5,11 +5,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
 using CysaVik.Views;
 using CysaVik.Views.Popups;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 

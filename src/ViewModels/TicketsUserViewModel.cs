@@ -1,9 +1,9 @@
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Xamarin.Forms;
 
 namespace CysaVik.ViewModels

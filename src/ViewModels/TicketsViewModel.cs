@@ -4,10 +4,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
 using CysaVik.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Xamarin.Forms;
 
 namespace CysaVik.ViewModels
@@ -40,14 +40,14 @@ namespace CysaVik.ViewModels
             switch (number)
             {
                 case (int)Option.Nuevos:
-                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == StateTicket.Registered).ToList());
+                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == Enumeration.StateTicket.Registered).ToList());
                     break;
                 case (int)Option.Aceptados:
                     // The "accepted" tab groups both Assigned and InProgress tickets.
-                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == StateTicket.Assigned || x.State.State == StateTicket.InProgress).ToList());
+                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == Enumeration.StateTicket.Assigned || x.State.State == Enumeration.StateTicket.InProgress).ToList());
                     break;
                 case (int)Option.Complados:
-                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == StateTicket.Done).ToList());
+                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == Enumeration.StateTicket.Done).ToList());
                     break;
                 default:
                     break;
@@ -216,7 +216,7 @@ namespace CysaVik.ViewModels
                 IsNew = true;
                 IsUser = true;
             }
-            else if (Constants.User.UserType == UserType.Staff)
+            else if (Constants.User.UserType == UserType.User)
             {
                 IsUser = false;
             }
@@ -227,14 +227,14 @@ namespace CysaVik.ViewModels
                 // Staff see every loaded ticket unfiltered and Tickets is not filled, so the
                 // filter tabs would filter an empty list for them; other users start on the "new"
                 // (Registered) tab.
-                if (Constants.User.UserType == UserType.Staff)
+                if (Constants.User.UserType == UserType.User)
                 {
                     TicketsFilter = new ObservableCollection<Ticket>(tickets);
                 }
                 else
                 {
                     Tickets = new ObservableCollection<Ticket>(tickets);
-                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == StateTicket.Registered).ToList());
+                    TicketsFilter = new ObservableCollection<Ticket>(Tickets.Where(x => x.State.State == Enumeration.StateTicket.Registered).ToList());
                 }
             }
         }

@@ -1,8 +1,8 @@
 using CysaVik.Models;
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
 using CysaVik.ViewModels;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -12,6 +12,9 @@ namespace CysaVik.Views
     /// </summary>
     public partial class TicketDetailView : ContentPage
     {
+        private ProgressBarStatusControl Status;
+        private Label lblAssigned;
+
         /// <summary>
         /// Builds the page in code. Status and lblAssigned are registered in the name scope so they
         /// can be found by name. The three action bars share row 1 of the root grid and overlap, so
@@ -150,7 +153,7 @@ namespace CysaVik.Views
             Status.SetValue(ProgressBarStatusControl.InactiveColorProperty, Color.FromHex("#C5C5C5"));
             Status.SetValue(ProgressBarStatusControl.ActiveStatusColorProperty, Color.Black);
             Status.SetValue(ProgressBarStatusControl.InactiveStatusColorProperty, Color.Black);
-            Status.SetValue(Layout.PaddingProperty, new Thickness(15, 2));
+            Status.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(15, 2));
             Grid.SetRow(Status, 1);
             Grid.SetColumnSpan(Status, 3);
             progressGrid.Children.Add(Status);
@@ -191,11 +194,7 @@ namespace CysaVik.Views
             Grid.SetRow(statesList, 6);
             statesList.SetBinding(ListView.SelectedItemProperty, "SelectedItem", BindingMode.TwoWay);
 
-            var statesTemplateLoader = new StatesTemplateLoader();
-            var statesTemplate = new DataTemplate(statesTemplateLoader.LoadDataTemplate);
-            statesTemplateLoader.parentValues = new object[] { statesTemplate, statesList, contentGrid, rootGrid, this };
-            statesTemplateLoader.root = this;
-            statesList.ItemTemplate = statesTemplate;
+            statesList.ItemTemplate = CreateHistoryItemTemplate();
             contentGrid.Children.Add(statesList);
 
             rootGrid.Children.Add(contentGrid);

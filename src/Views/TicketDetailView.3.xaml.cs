@@ -10,16 +10,6 @@ namespace CysaVik.Views
 	public partial class TicketDetailView : ContentPage
 	{
 		/// <summary>
-		/// Constructor por defecto de la clase
-		/// </summary>
-		public TicketDetailView()
-		{
-			InitializeComponent();
-
-			this.BindingContextChanged += this.OnBindingContextChanged;
-		}
-
-		/// <summary>
 		/// Evento que se activa cuando el contenido del ContentPage cambia
 		/// </summary>
 		/// <param name="sender">Objecto que lanza el evento</param>

@@ -1,4 +1,4 @@
-using CysaVik.Models.Enumeration;
+using static CysaVik.Models.Enumeration;
 using CysaVik.Services.Interfaces;
 using CysaVik.ViewModels;
 using System.ComponentModel;
@@ -37,6 +37,7 @@ namespace CysaVik.Views
             }
 
             viewModel.PropertyChanged += ViewModel_PropertyChanged;
+            this.BindingContextChanged += this.OnBindingContextChanged;
         }
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)

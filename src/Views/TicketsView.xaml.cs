@@ -1,5 +1,6 @@
 using CysaVik.ViewModels;
 using System.ComponentModel;
+using static CysaVik.Models.Enumeration;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -30,17 +31,17 @@ namespace CysaVik.Views
                 // icons as they were.
                 switch (viewModel.SelectedFilterIndex)
                 {
-                    case (int)StateTicket.Registered:
+                    case (int)Option.Nuevos:
                         iconRegisterActive.IsVisible = true;
                         iconProcessActive.IsVisible = false;
                         iconDoneActive.IsVisible = false;
                         break;
-                    case (int)StateTicket.Process:
+                    case (int)Option.Aceptados:
                         iconRegisterActive.IsVisible = false;
                         iconProcessActive.IsVisible = true;
                         iconDoneActive.IsVisible = false;
                         break;
-                    case (int)StateTicket.Solution:
+                    case (int)Option.Complados:
                         iconRegisterActive.IsVisible = false;
                         iconProcessActive.IsVisible = false;
                         iconDoneActive.IsVisible = true;

@@ -1,7 +1,7 @@
 using System.Threading;
 using CysaVik.Services.Interfaces;
 using CysaVik.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using CysaVik.Helpers;
 using Newtonsoft.Json;
 

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using CysaVik.Models;
+
+namespace CysaVik.Services.Interfaces
+{
+    public interface IProductService
+    {
+        Task<List<Product>> GetAll();
+    }
+}
