@@ -112,8 +112,6 @@ namespace PhoneStandIn
             }
         }
 
-        #region Settle and page lifecycle
-
         /// <summary>
         /// Pumps the UI queue until the app is idle; pending dialogs are answered once the queue has
         /// been quiet for a moment. Gives up after 20 s without any activity.
@@ -178,11 +176,7 @@ namespace PhoneStandIn
         bool UpdateLifecycle()
         {
             var now = new List<Page>();
-            if (App.MainPage != null)
-            {
-                IReadOnlyList<Page> modals = App.MainPage.Navigation.ModalStack;
-                AddLiving(modals.Count > 0 ? modals[modals.Count - 1] : App.MainPage, now);
-            }
+            AddLiving(BasePage(), now);
             foreach (Page popup in PopupNavigation.Instance.PopupStack)
                 AddLiving(popup, now);
             bool changed = false;
@@ -236,16 +230,18 @@ namespace PhoneStandIn
             return page;
         }
 
-        /// <summary>The top popup, else the top modal, else the main page, down to the leaf shown.</summary>
+        /// <summary>The top modal page, else the main page.</summary>
+        Page BasePage()
+        {
+            IReadOnlyList<Page> modals = App.MainPage?.Navigation.ModalStack ?? new Page[0];
+            return modals.Count > 0 ? modals[modals.Count - 1] : App.MainPage;
+        }
+
+        /// <summary>The top popup, else the leaf shown of the base page.</summary>
         Page TopPage()
         {
             IReadOnlyList<Page> popups = PopupNavigation.Instance.PopupStack;
-            if (popups.Count > 0)
-                return popups[popups.Count - 1];
-            if (App.MainPage == null)
-                return null;
-            IReadOnlyList<Page> modals = App.MainPage.Navigation.ModalStack;
-            return Visible(modals.Count > 0 ? modals[modals.Count - 1] : App.MainPage);
+            return popups.Count > 0 ? popups[popups.Count - 1] : Visible(BasePage());
         }
 
         void Report(Exception e)
@@ -253,15 +249,10 @@ namespace PhoneStandIn
             while ((e is TargetInvocationException || e is AggregateException) && e.InnerException != null)
                 e = e.InnerException;
             write("!! Excepción no controlada en la app (en el teléfono se cerraría): " + e.GetType().Name + ": " + e.Message);
-            var frames = (e.StackTrace ?? "").Split('\n').Select(l => l.Trim())
-                .Where(l => l.StartsWith("at ") && !l.StartsWith("at System.") && !l.StartsWith("at PhoneStandIn."));
-            foreach (string line in frames.Take(3))
+            foreach (string line in (e.StackTrace ?? "").Split('\n').Select(l => l.Trim())
+                .Where(l => l.StartsWith("at ") && !l.StartsWith("at System.") && !l.StartsWith("at PhoneStandIn.")).Take(3))
                 write("!!   " + line);
         }
-
-        #endregion
-
-        #region Dialogs
 
         string Ask()
         {
@@ -314,10 +305,6 @@ namespace PhoneStandIn
                 prompt.SetResult(string.IsNullOrEmpty(answer) ? null : answer);
             }
         }
-
-        #endregion
-
-        #region Screen
 
         string Show()
         {
@@ -454,10 +441,6 @@ namespace PhoneStandIn
             return picker.Items.Select(Clean).ToList();
         }
 
-        #endregion
-
-        #region Commands
-
         /// <summary>Runs one command; returns an error line or null.</summary>
         string Execute(string command)
         {
@@ -542,10 +525,10 @@ namespace PhoneStandIn
                     PopupNavigation.Instance.PopAsync();
                 return null;
             }
-            IReadOnlyList<Page> modals = App.MainPage?.Navigation.ModalStack ?? new Page[0];
-            if (modals.Count > 0)
+            Page page = BasePage();
+            if (page != null && page != App.MainPage)
             {
-                if (!modals[modals.Count - 1].SendBackButtonPressed())
+                if (!page.SendBackButtonPressed())
                     App.MainPage.Navigation.PopModalAsync();
                 return null;
             }
@@ -562,16 +545,14 @@ namespace PhoneStandIn
 
         FlyoutPage FindFlyout()
         {
-            if (PopupNavigation.Instance.PopupStack.Count > 0 || App.MainPage == null)
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
                 return null;
-            IReadOnlyList<Page> modals = App.MainPage.Navigation.ModalStack;
-            Page page = modals.Count > 0 ? modals[modals.Count - 1] : App.MainPage;
+            Page page = BasePage();
             while (page != null && !(page is FlyoutPage))
                 page = (page as IPageContainer<Page>)?.CurrentPage;
             return page as FlyoutPage;
         }
 
-        #endregion
     }
 
     /// <summary>
