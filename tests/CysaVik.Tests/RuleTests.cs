@@ -53,7 +53,7 @@ namespace CysaVik.Tests
         }
 
         [Fact]
-        public void AttachmentsTakeTheTextAfterTheLastDotAsExtension()
+        public async Task AttachmentsTakeTheTextAfterTheLastDotAsExtension()
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "LEEME");
             File.WriteAllText(file, "sin extensión");
@@ -69,7 +69,7 @@ namespace CysaVik.Tests
             Type("Agregar detalle", "Archivo sin extensión");
             Tap("Enviar");
 
-            var ticket = new TicketService().GetAllById("cu21", UserType.Customer).Result.Single();
+            var ticket = (await new TicketService().GetAllById("cu21", UserType.Customer)).Single();
             Assert.Equal("LEEME", ticket.Files.Single().Name);
             Assert.Equal("", ticket.Files.Single().Extension);
         }
