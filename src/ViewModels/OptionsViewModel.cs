@@ -105,6 +105,9 @@ namespace CysaVik.ViewModels
 
         public async Task Load()
         {
+            // The page starts this while it is being built, before it is shown: yielding lets it
+            // become the main page first, so a known customer's HomeView is not replaced by it.
+            await Task.Yield();
             try
             {
                 IsBusy = true;

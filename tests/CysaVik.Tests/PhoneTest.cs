@@ -112,7 +112,7 @@ namespace CysaVik.Tests
         protected int Number(string text)
         {
             var line = Screen.Split('\n').FirstOrDefault(l => l.Contains(text) && Regex.IsMatch(l, @"\[\d+\]"));
-            Assert.True(line != null, $"'{text}' no está en la pantalla:\n{Screen}");
+            Assert.True(line != null, $"'{text}' no está en la pantalla:\n{Screen}\nLOG:\n{Log}");
             return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
         }
 
