@@ -9,7 +9,6 @@ namespace CysaVik.ViewModels
     {
         public SocialNetworkViewModel(Page page) : base(page)
         {
-            Title = "Facebook";
         }
     }
 }

@@ -64,7 +64,6 @@ namespace CysaVik.ViewModels
             IsCustomer = _user.UserType == UserType.Customer;
             IsSupplier = _user.UserType == UserType.Supplier;
             IsUser = _user.UserType == UserType.User;
-            Title = _ticket.Number;
 
             TicketCommand = new Command(OnTicket);
             DeleteCommand = new Command(async () => await OnDelete());
@@ -104,29 +103,53 @@ namespace CysaVik.ViewModels
             if (!await page.DisplayAlert(Constants.NameCompany, Constants.Message.TicketDeleteQuestion, "Sí", "No"))
                 return;
 
-            if (await _ticketService.Delete(Ticket))
+            try
             {
-                OnMessage(Constants.Message.TicketDelete);
-                NavigateGoBack();
+                IsBusy = true;
+                if (await _ticketService.Delete(Ticket))
+                {
+                    OnMessage(Constants.Message.TicketDelete);
+                    NavigateGoBack();
+                }
+                else
+                {
+                    OnMessageError();
+                }
             }
-            else
+            catch (Exception)
             {
                 OnMessageError();
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 
         private async Task OnApprove(bool approved)
         {
-            Ticket.Approved = approved;
-            Ticket.CheckApproved = true;
-            if (await _ticketService.Approve(Ticket))
+            try
             {
-                OnMessage(approved ? Constants.Message.TicketApproved : Constants.Message.TicketDisapproved);
-                await OnLoad();
+                IsBusy = true;
+                Ticket.Approved = approved;
+                Ticket.CheckApproved = true;
+                if (await _ticketService.Approve(Ticket))
+                {
+                    OnMessage(approved ? Constants.Message.TicketApproved : Constants.Message.TicketDisapproved);
+                    await OnLoad();
+                }
+                else
+                {
+                    OnMessageError();
+                }
             }
-            else
+            catch (Exception)
             {
                 OnMessageError();
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 
@@ -135,31 +158,43 @@ namespace CysaVik.ViewModels
         /// </summary>
         private async Task OnAssigned()
         {
-            if (Ticket.State.State != Enumeration.StateTicket.Documented)
+            try
             {
-                AssignedViewModalModel._ticket = Ticket;
-                await page.Navigation.PushModalAsync(new AssignedViewModal());
-                return;
-            }
-
-            var finish = new Ticket
-            {
-                State = new Models.StateTicket
+                IsBusy = true;
+                if (Ticket.State.State != Enumeration.StateTicket.Documented)
                 {
-                    IdTicket = Ticket.Id,
-                    IdUser = _user.Id,
-                    State = Enumeration.StateTicket.Finish,
-                    UserCreated = _user.Name
+                    AssignedViewModalModel._ticket = Ticket;
+                    await page.Navigation.PushModalAsync(new AssignedViewModal());
+                    return;
                 }
-            };
-            if (await _ticketService.Update(finish))
-            {
-                OnMessage(Constants.Message.TicketFinish);
-                await OnLoad();
+
+                var finish = new Ticket
+                {
+                    State = new Models.StateTicket
+                    {
+                        IdTicket = Ticket.Id,
+                        IdUser = _user.Id,
+                        State = Enumeration.StateTicket.Finish,
+                        UserCreated = _user.Name
+                    }
+                };
+                if (await _ticketService.Update(finish))
+                {
+                    OnMessage(Constants.Message.TicketFinish);
+                    await OnLoad();
+                }
+                else
+                {
+                    OnMessageError();
+                }
             }
-            else
+            catch (Exception)
             {
                 OnMessageError();
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
     }

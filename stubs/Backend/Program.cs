@@ -1,6 +1,9 @@
 // Stand-in for the app's REST backend (routes under /api) and for Microsoft Graph's `me`
 // (under /v1.0) for local runs and tests. All data lives in memory, seeded from seed.json
 // found beside the dll (AppContext.BaseDirectory).
+// PUT ticket: the app's assignment sends a state record with no state, so moving the ticket one
+// state on at each such record (Registered or Evaluated to Assigned, then up to Documented) is
+// this replacement's own rule; a record that names a state (Finish) sets that state.
 // Start: dotnet stubs/Backend/bin/Debug/net10.0/Backend.dll --urls http://127.0.0.1:PORT
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -116,8 +119,7 @@ app.MapPut("/api/ticket", (Ticket b) =>
         var t = tickets.FirstOrDefault(t => t.Id == r.IdTicket) ?? tickets.FirstOrDefault(t => t.Id == b.Id);
         if (t == null) return Results.NotFound();
         var cur = t.State.State;
-        var s = r.State == State.Finish ? State.Finish
-            : r.State != State.Registered ? r.State
+        var s = r.State != State.Registered ? r.State
             : cur <= State.Evaluated ? State.Assigned
             : cur < State.Documented ? cur + 1 : cur;
         AddState(t, r, s);

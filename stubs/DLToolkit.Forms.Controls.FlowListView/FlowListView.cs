@@ -68,12 +68,7 @@ namespace DLToolkit.Forms.Controls
 
         View CreateSlot(IList row, object item, int index)
         {
-            DataTemplate template = FlowColumnTemplate;
-            var selector = template as DataTemplateSelector;
-            if (selector != null)
-                template = selector.SelectTemplate(item, this);
-            object content = template != null ? template.CreateContent() : null;
-            View view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = Convert.ToString(item) };
+            var view = (View)FlowColumnTemplate.CreateContent();
             view.BindingContext = item;
             var tap = new TapGestureRecognizer();
             tap.Tapped += (s, e) => FlowItemTapped?.Invoke(this, new ItemTappedEventArgs(row, item, index));

@@ -6,12 +6,7 @@ namespace ImageCircle.Forms.Plugin.Abstractions
 {
     public class CircleImage : Image
     {
-        public static readonly BindableProperty BorderColorProperty =
-            BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(CircleImage), Color.White);
-        public static readonly BindableProperty BorderThicknessProperty =
-            BindableProperty.Create(nameof(BorderThickness), typeof(int), typeof(CircleImage), 0);
-
-        public Color BorderColor { get { return (Color)GetValue(BorderColorProperty); } set { SetValue(BorderColorProperty, value); } }
-        public int BorderThickness { get { return (int)GetValue(BorderThicknessProperty); } set { SetValue(BorderThicknessProperty, value); } }
+        public Color BorderColor { get; set; } = Color.White;
+        public int BorderThickness { get; set; }
     }
 }

@@ -12,8 +12,6 @@ namespace PhoneStandIn
 {
     public class FacebookManager : IFacebookManager
     {
-        User account;
-
         /// <summary>
         /// The same e-mail always gets the same id; null when either question is cancelled.
         /// </summary>
@@ -32,14 +30,13 @@ namespace PhoneStandIn
             {
                 byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(email.ToLowerInvariant()));
                 string id = "fb-" + BitConverter.ToString(hash, 0, 8).Replace("-", "").ToLowerInvariant();
-                account = new User(id, name, "", "", email);
+                return new User(id, name, "", "", email);
             }
-            return account;
         }
 
         public Task LogOut()
         {
-            account = null;
+            PhonePlatform.Output("Facebook: sesión cerrada");
             return Task.CompletedTask;
         }
     }

@@ -332,11 +332,6 @@ namespace PhoneStandIn
             return (text ?? "").Replace("\r", "").Replace("\n", " ").Trim();
         }
 
-        static string LabelText(Label label)
-        {
-            return Clean(label.Text ?? label.FormattedText?.ToString());
-        }
-
         static string Source(ImageSource source)
         {
             switch (source)
@@ -357,8 +352,8 @@ namespace PhoneStandIn
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
-            if (element is Label label && LabelText(label) != "")
-                texts.Add(LabelText(label));
+            if (element is Label label && Clean(label.Text) != "")
+                texts.Add(Clean(label.Text));
             else if (element is Button button)
                 texts.Add(Clean(button.Text));
             else if (element is Image image && Source(image.Source) != null)
@@ -382,12 +377,11 @@ namespace PhoneStandIn
             switch (element)
             {
                 case Label label:
-                    if (LabelText(label) != "")
-                        lines.Add(LabelText(label));
+                    if (Clean(label.Text) != "")
+                        lines.Add(Clean(label.Text));
                     return;
                 case Entry entry:
-                    string text = entry.IsPassword ? new string('•', (entry.Text ?? "").Length) : entry.Text;
-                    lines.Add("[" + Number(entry) + "] Entry \"" + entry.Placeholder + "\": " + Clean(text));
+                    lines.Add("[" + Number(entry) + "] Entry \"" + entry.Placeholder + "\": " + Clean(entry.Text));
                     return;
                 case Editor editor:
                     lines.Add("[" + Number(editor) + "] Editor \"" + editor.Placeholder + "\": " + Clean(editor.Text));
@@ -421,13 +415,7 @@ namespace PhoneStandIn
             for (int i = 0; i < rows.Count; i++)
             {
                 var row = new List<string>();
-                Cell cell = rows[i];
-                if (cell is ViewCell viewCell)
-                    Walk(viewCell.View, row);
-                else if (cell is TextCell textCell)
-                    row.Add(Clean(textCell.Text));
-                else
-                    row.Add(Clean(cell?.BindingContext?.ToString()));
+                Walk(((ViewCell)rows[i]).View, row);
                 lines.Add("  fila " + i + ": " + string.Join(" · ", row));
             }
             if (list.FooterElement is View footer)

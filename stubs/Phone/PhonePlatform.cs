@@ -2,7 +2,6 @@
 // sets up before the app starts, with the UI thread being the phone's synchronization context.
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -53,8 +52,6 @@ namespace PhoneStandIn
 
     sealed class PlatformServices : IPlatformServices
     {
-        static readonly HttpClient http = new HttpClient();
-
         public bool IsInvokeRequired
         {
             get { return PhonePlatform.Context != null && PhonePlatform.Context.Thread != Thread.CurrentThread; }
@@ -95,10 +92,7 @@ namespace PhoneStandIn
 
         public Color GetNamedColor(string name) => Color.Default;
 
-        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
-        {
-            return http.GetStreamAsync(uri, cancellationToken);
-        }
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
 
         public IIsolatedStorageFile GetUserStoreForApplication() => new Storage();
 
@@ -126,32 +120,23 @@ namespace PhoneStandIn
         }
     }
 
-    /// <summary>The app's private storage (image cache of UriImageSource): a folder under temp.</summary>
+    /// <summary>
+    /// The app's private storage, as far as UriImageSource needs it to start: it makes sure of its
+    /// cache folder. No image is loaded on the text screen, so no file is read or written.
+    /// </summary>
     sealed class Storage : IIsolatedStorageFile
     {
-        static readonly string root = Path.Combine(Path.GetTempPath(), "CysaVikPhone");
+        public Task CreateDirectoryAsync(string path) => Task.CompletedTask;
 
-        static string Full(string path) => Path.Combine(root, path);
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(true);
 
-        public Task CreateDirectoryAsync(string path)
-        {
-            Directory.CreateDirectory(Full(path));
-            return Task.CompletedTask;
-        }
+        public Task<bool> GetFileExistsAsync(string path) => throw new NotSupportedException();
 
-        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => throw new NotSupportedException();
 
-        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => throw new NotSupportedException();
 
-        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Full(path)));
-            return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
-        }
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => throw new NotSupportedException();
     }
 
     /// <summary>Animations off, as with the phone's animations disabled: they jump to the end.</summary>

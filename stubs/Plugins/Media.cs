@@ -1,5 +1,6 @@
-// Stand-in for Plugin.Media (Xam.Plugin.Media): the stand-in phone has no camera; picking a
-// photo asks the phone's user for a file path through a Xamarin.Forms prompt.
+// Stand-in for Plugin.Media (Xam.Plugin.Media): the stand-in phone's camera and gallery ask the
+// phone's user for an image's path through a Xamarin.Forms prompt; a taken photo is stored as a
+// copy under the name the app gives.
 using System.IO;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
@@ -7,7 +8,7 @@ using Xamarin.Forms;
 
 namespace Plugin.Media.Abstractions
 {
-    public enum PhotoSize { Small, Medium, Large, Full }
+    public enum PhotoSize { Medium }
 
     public class StoreCameraMediaOptions
     {
@@ -56,22 +57,33 @@ namespace Plugin.Media
     class PromptMedia : IMedia
     {
         public Task<bool> Initialize() { return Task.FromResult(true); }
-        public bool IsCameraAvailable { get { return false; } }
-        public bool IsTakePhotoSupported { get { return false; } }
+        public bool IsCameraAvailable { get { return true; } }
+        public bool IsTakePhotoSupported { get { return true; } }
         public bool IsPickPhotoSupported { get { return true; } }
 
-        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+        public async Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
-            return Task.FromResult<MediaFile>(null);
+            string path = await AskPath("Cámara");
+            if (path == null)
+                return null;
+            string photo = Path.Combine(Path.GetTempPath(), options.Name + Path.GetExtension(path));
+            File.Copy(path, photo, true);
+            return new MediaFile(photo);
         }
 
         public async Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
         {
+            string path = await AskPath("Galería");
+            return path == null ? null : new MediaFile(path);
+        }
+
+        static async Task<string> AskPath(string title)
+        {
             Page page = Application.Current?.MainPage;
             if (page == null)
                 return null;
-            string path = (await page.DisplayPromptAsync("Galería", "Ruta de la foto"))?.Trim();
-            return string.IsNullOrEmpty(path) || !File.Exists(path) ? null : new MediaFile(path);
+            string path = (await page.DisplayPromptAsync(title, "Ruta de la foto"))?.Trim();
+            return string.IsNullOrEmpty(path) || !File.Exists(path) ? null : path;
         }
     }
 }

@@ -6,9 +6,9 @@ using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Camera, Photos, Storage }
+    public enum Permission { Storage }
 
-    public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
+    public enum PermissionStatus { Granted }
 
     public interface IPermissions
     {

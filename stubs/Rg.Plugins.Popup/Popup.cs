@@ -1,5 +1,6 @@
 // Stand-in for Rg.Plugins.Popup: PopupPage, ScaleAnimation (settings only, nothing animates),
-// and a PopupNavigation stack that a host (the phone stand-in) shows over the current page.
+// and a PopupNavigation stack that a host (the phone stand-in) shows, with their Appearing and
+// Disappearing, over the current page.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -15,7 +16,7 @@ namespace Rg.Plugins.Popup.Animations.Interfaces
 
 namespace Rg.Plugins.Popup.Animations
 {
-    public enum MoveAnimationOptions { Center, Left, Right, Top, Bottom }
+    public enum MoveAnimationOptions { Center, Bottom }
 
     public class ScaleAnimation : IPopupAnimation
     {
@@ -32,16 +33,9 @@ namespace Rg.Plugins.Popup.Pages
 {
     public class PopupPage : ContentPage
     {
-        public static readonly BindableProperty HasSystemPaddingProperty =
-            BindableProperty.Create(nameof(HasSystemPadding), typeof(bool), typeof(PopupPage), true);
-        public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty =
-            BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
-        public static readonly BindableProperty AnimationProperty =
-            BindableProperty.Create(nameof(Animation), typeof(IPopupAnimation), typeof(PopupPage));
-
-        public bool HasSystemPadding { get { return (bool)GetValue(HasSystemPaddingProperty); } set { SetValue(HasSystemPaddingProperty, value); } }
-        public bool CloseWhenBackgroundIsClicked { get { return (bool)GetValue(CloseWhenBackgroundIsClickedProperty); } set { SetValue(CloseWhenBackgroundIsClickedProperty, value); } }
-        public IPopupAnimation Animation { get { return (IPopupAnimation)GetValue(AnimationProperty); } set { SetValue(AnimationProperty, value); } }
+        public bool HasSystemPadding { get; set; } = true;
+        public bool CloseWhenBackgroundIsClicked { get; set; } = true;
+        public IPopupAnimation Animation { get; set; }
     }
 }
 
@@ -50,7 +44,6 @@ namespace Rg.Plugins.Popup.Services
     public interface IPopupNavigation
     {
         IReadOnlyList<PopupPage> PopupStack { get; }
-        event EventHandler Changed;
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
     }
@@ -67,9 +60,6 @@ namespace Rg.Plugins.Popup.Services
             get { lock (_stack) return _stack.ToArray(); }
         }
 
-        /// <summary>Raised after every push and pop.</summary>
-        public event EventHandler Changed;
-
         public Task PushAsync(PopupPage page, bool animate = true)
         {
             if (page == null)
@@ -80,23 +70,17 @@ namespace Rg.Plugins.Popup.Services
                     throw new InvalidOperationException("The page is already in the popup stack.");
                 _stack.Add(page);
             }
-            ((IPageController)page).SendAppearing();
-            Changed?.Invoke(this, EventArgs.Empty);
             return Task.CompletedTask;
         }
 
         public Task PopAsync(bool animate = true)
         {
-            PopupPage page;
             lock (_stack)
             {
                 if (_stack.Count == 0)
                     throw new InvalidOperationException("No page in the popup stack.");
-                page = _stack[_stack.Count - 1];
                 _stack.RemoveAt(_stack.Count - 1);
             }
-            ((IPageController)page).SendDisappearing();
-            Changed?.Invoke(this, EventArgs.Empty);
             return Task.CompletedTask;
         }
     }

@@ -43,18 +43,21 @@ namespace CysaVik.Tests
 
             using (var http = new HttpClient())
             {
-                for (int i = 0; ; i++)
+                bool ready = false;
+                for (int i = 0; i < 300 && !ready; i++)
                 {
                     try
                     {
-                        if (http.GetAsync(Url + "/api/company").Result.IsSuccessStatusCode)
-                            break;
+                        ready = http.GetAsync(Url + "/api/company").Result.IsSuccessStatusCode;
                     }
-                    catch (AggregateException) when (i < 300)
+                    catch (AggregateException)
                     {
                     }
-                    Thread.Sleep(100);
+                    if (!ready)
+                        Thread.Sleep(100);
                 }
+                if (!ready)
+                    throw new InvalidOperationException("El backend no respondió en " + Url);
             }
 
             Environment.SetEnvironmentVariable("API_URL", Url + "/api");
@@ -93,6 +96,12 @@ namespace CysaVik.Tests
         protected PhoneTest()
         {
             File.Delete(Environment.GetEnvironmentVariable("SETTINGS_PATH"));
+            NewPhone();
+        }
+
+        /// <summary>A phone of its own for each start: one phone answers the dialogs of one app.</summary>
+        protected void NewPhone()
+        {
             Phone = new Phone(() => Answers.Count > 0 ? Answers.Dequeue() : "", line => Log.AppendLine(line));
         }
 
@@ -121,6 +130,14 @@ namespace CysaVik.Tests
             foreach (var answer in answers)
                 Answers.Enqueue(answer);
             return Do("tap " + Number(text));
+        }
+
+        /// <summary>What the phone said (alerts, questions, opened links) since the last call.</summary>
+        protected string Said()
+        {
+            var said = Log.ToString();
+            Log.Clear();
+            return said;
         }
 
         protected string Type(string text, string value)

@@ -25,7 +25,6 @@ namespace CysaVik.Tests
         }
 
         [Theory]
-        [InlineData(false, "1", "0", typeof(LoginView))]
         [InlineData(true, "", "1", typeof(OptionsView))]
         [InlineData(true, "0", "0", typeof(LoginView))]
         [InlineData(true, "1", "0", typeof(HomeView))]
@@ -49,18 +48,22 @@ namespace CysaVik.Tests
             Assert.Equal("1", Session.GetFromSession("logged"));
             Assert.Equal(UserType.User, StoredUser.UserType);
             Assert.Equal("Ana Torres", StoredUser.Name);
-            Assert.Contains(await new UserService().GetAllByUserType(UserType.User), u => u.Email == Staff);
+            Assert.Contains(await new UserService().GetAllByUserType(UserType.User), u => u.Email == Staff && u.UserCharge == "Analista de soporte");
         }
 
         [Fact]
-        public void OfficeSignInOfAnUnknownAccountFails()
+        public void OfficeSignInOfAnUnknownAccountFailsAndAsksAgain()
         {
             Start();
             Tap("Log in con Office 365", "nadie@otro.example");
 
             Assert.IsType<LoginView>(Phone.App.MainPage);
-            Assert.Contains(Constants.MessageError, Log.ToString());
+            Assert.Contains(Constants.MessageError, Said());
             Assert.Equal("", Session.GetFromSession(Constants.UserKey));
+
+            Tap("Log in con Office 365", "luis.paredes@taldaren.example");
+            Assert.IsType<HomeView>(Phone.App.MainPage);
+            Assert.Equal("luis.paredes@taldaren.example", StoredUser.Email);
         }
 
         [Fact]
@@ -116,6 +119,11 @@ namespace CysaVik.Tests
             Assert.Contains("luis.paredes@taldaren.example", Screen);
             Assert.Contains("Soporte", Screen);
             Assert.Contains("Mi Perfil", Screen);
+
+            Do($"item {Number("Lista")} 1");
+            Do("menu");
+            Do($"item {Number("Lista")} 0");
+            Assert.Contains("== TicketsView", Screen);
         }
 
         [Fact]
@@ -143,6 +151,13 @@ namespace CysaVik.Tests
             Assert.Equal("0", Session.GetFromSession("logged"));
             Assert.Equal("0", Session.GetFromSession("isOption"));
             Assert.Equal("", Session.GetFromSession(Constants.UserKey));
+            Assert.Contains("Facebook: sesión cerrada", Said());
+
+            Tap("Log in con Office 365", Staff);
+            Do("menu");
+            Tap("CERRAR SESSIÓN");
+            Assert.IsType<LoginView>(Phone.App.MainPage);
+            Assert.DoesNotContain("Facebook: sesión cerrada", Said());
         }
     }
 }

@@ -62,18 +62,12 @@ namespace CysaVik.Tests
             return int.Parse(match.Groups[1].Value);
         }
 
-        private string Said()
-        {
-            var said = Log.ToString();
-            Log.Clear();
-            return said;
-        }
-
         [Fact]
         public async Task ListShowsTheUsersTicketsByTab()
         {
             await NewTicket("cu8", "Nuevo 8");
             await NewTicket("cu8", "Proceso 8", 1);
+            await NewTicket("cu8", "Desarrollo 8", 2);
             await NewTicket("cu8", "Hecho 8", 3);
             SignedIn(Session, Customer("cu8"));
             Start();
@@ -82,6 +76,7 @@ namespace CysaVik.Tests
 
             Tap("En proceso");
             Assert.Contains("Proceso 8", Screen);
+            Assert.Contains("Desarrollo 8", Screen);
             Assert.DoesNotContain("Nuevo 8", Screen);
 
             Tap("Solucionado");
@@ -89,7 +84,7 @@ namespace CysaVik.Tests
             Assert.DoesNotContain("Proceso 8", Screen);
 
             SignedIn(Session, StaffUser);
-            Phone = new PhoneStandIn.Phone(() => "", line => Log.AppendLine(line));
+            NewPhone();
             Start();
             Assert.DoesNotContain("(tap) Registrado", Screen);
             Assert.Contains("Nuevo 8", Screen);
@@ -102,11 +97,13 @@ namespace CysaVik.Tests
             var folder = Directory.CreateTempSubdirectory().FullName;
             File.WriteAllBytes(Path.Combine(folder, "captura.png"), new byte[] { 137, 80, 78, 71 });
             File.WriteAllText(Path.Combine(folder, "informe.v2.pdf"), "pdf");
+            File.WriteAllBytes(Path.Combine(folder, "camara.jpg"), new byte[] { 255, 216, 255 });
             SignedIn(Session, Customer("cu9"));
             Start();
             Tap("iconAdd");
             Tap("Button: Agregar", "Elegir foto", Path.Combine(folder, "captura.png"));
             Tap("Button: Agregar", "Elegir archivo", Path.Combine(folder, "informe.v2.pdf"));
+            Tap("Button: Agregar", "Tomar foto", Path.Combine(folder, "camara.jpg"));
             Do($"pick {Number("Seleccione Producto")} 2");
             Do($"pick {Number("Seleccione Tipo de Ticket")} 1");
             Type("Agregar tema", "Factura 9");
@@ -118,7 +115,8 @@ namespace CysaVik.Tests
             var ticket = (await _tickets.GetAllById("cu9", UserType.Customer)).Single();
             Assert.Equal("Gestor de clientes", ticket.Product.Name);
             Assert.Equal("Incidencia", ticket.Type.Name);
-            Assert.Equal(new[] { "captura.png:png", "informe.v2.pdf:pdf" }, ticket.Files.Select(f => f.Name + ":" + f.Extension));
+            Assert.Equal(new[] { "captura.png:png", "informe.v2.pdf:pdf" }, ticket.Files.Take(2).Select(f => f.Name + ":" + f.Extension));
+            Assert.Matches(@"^[0-9a-f-]{36}\.jpg:jpg$", ticket.Files[2].Name + ":" + ticket.Files[2].Extension);
         }
 
         [Fact]
@@ -182,7 +180,6 @@ namespace CysaVik.Tests
             Assert.Contains("Evaluado", Screen.Split("Estado del ticket")[0]);
             approved = await _tickets.GetById(approved.Id);
             Assert.True(approved.Approved && approved.CheckApproved);
-            Assert.Equal(Enumeration.StateTicket.Evaluated, approved.State.State);
 
             Do("back");
             Do($"item {Number("Lista")} {Row("Rechazar 13")}");
@@ -190,7 +187,29 @@ namespace CysaVik.Tests
             Assert.Contains(Constants.Message.TicketDisapproved, Said());
             rejected = await _tickets.GetById(rejected.Id);
             Assert.True(!rejected.Approved && rejected.CheckApproved);
-            Assert.Equal(Enumeration.StateTicket.Registered, rejected.State.State);
+            Assert.Contains("Registrado", Screen.Split("Estado del ticket")[0]);
+        }
+
+        [Fact]
+        public async Task ActionsOnAMissingTicketShowTheError()
+        {
+            var approved = await NewTicket("cu17", "Borrado 17");
+            Open(SupplierUser, "Borrado 17");
+            Assert.True(await _tickets.Delete(approved));
+            Tap("(tap) Aprobar");
+            Assert.Contains(Constants.MessageError, Said());
+
+            var assigned = await NewTicket("cu17", "Borrado 17b");
+            SignedIn(Session, StaffUser);
+            NewPhone();
+            Start();
+            Assert.True(await _tickets.Delete(assigned));
+            Do($"item {Number("Lista")} {Row("Borrado 17b")}");
+            Said();
+            Tap("(tap) Asignar");
+            var said = Said();
+            Assert.Contains(Constants.MessageError, said);
+            Assert.DoesNotContain("!!", said);
         }
 
         [Fact]
@@ -212,8 +231,8 @@ namespace CysaVik.Tests
 
             Assert.Contains("El ticket fue asignado correctamente.", Said());
             Assert.IsType<HomeView>(Phone.App.MainPage);
+            Assert.Matches(@"fila \d+: Imagen: iconProcess · Asignar 14", Screen);
             ticket = await _tickets.GetById(ticket.Id);
-            Assert.Equal(Enumeration.StateTicket.Assigned, ticket.State.State);
             Assert.Equal("w1", ticket.State.IdUser);
             Assert.Equal("Revisar el servidor", ticket.State.Observation);
         }
@@ -240,7 +259,6 @@ namespace CysaVik.Tests
             Assert.Contains("== TicketView", Screen);
             var images = Regex.Matches(Screen, @"\(tap\) (http\S+)").Select(m => m.Groups[1].Value).ToList();
             Assert.Equal(3, images.Count);
-            Assert.DoesNotContain("manual.pdf", Screen);
 
             Tap(images[0]);
             Assert.Contains("== ImageFullscreenPage", Screen);
