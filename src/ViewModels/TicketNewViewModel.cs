@@ -192,7 +192,7 @@ namespace CysaVik.ViewModels
 
         /// <summary>
         /// Shows the attachment action sheet; iOS offers only camera and gallery, other platforms
-        /// also offer the file picker. Any exception is swallowed so a failed pick never surfaces.
+        /// also offer the file picker. Any exception shows the generic error.
         /// </summary>
         private async void OnImage()
         {
@@ -210,8 +210,7 @@ namespace CysaVik.ViewModels
 
                 // The switch compares against the button captions, so these strings must match the
                 // DisplayActionSheet arguments exactly. Dismissing the sheet without "Cancel"
-                // matches no case and leaves SelectPhoto at its previous value, which repeats the
-                // last chosen action.
+                // returns as "Cancel" does.
                 switch (action)
                 {
                     case "Tomar foto":
@@ -224,6 +223,7 @@ namespace CysaVik.ViewModels
                         SelectPhoto = SelectAttachment.PickFile;
                         break;
                     case "Cancel":
+                    default:
                         return;
                 }
 
@@ -231,8 +231,7 @@ namespace CysaVik.ViewModels
                 {
                     case SelectAttachment.TakePhoto:
                         await CrossMedia.Current.Initialize();
-                        // Returns true even if the user backs out of the camera; imageFile is then
-                        // null and AttachIfImageFileExists reports the error.
+                        // Returns false when the user backs out of the camera.
                         if (await ManageTakePhoto())
                             AttachIfImageFileExists();
                         break;
@@ -250,7 +249,7 @@ namespace CysaVik.ViewModels
             }
             catch (Exception)
             {
-                
+                OnMessageError();
             }
         }
 
@@ -272,7 +271,7 @@ namespace CysaVik.ViewModels
                     Name = name
                 });
 
-            return true;
+            return imageFile != null;
         }
 
         private async Task<bool> ManagePickPhoto()
@@ -288,7 +287,7 @@ namespace CysaVik.ViewModels
                 PhotoSize = PhotoSize.Medium
             });
 
-            return true;
+            return imageFile != null;
         }
 
         private async Task ManagePickFile()
@@ -302,14 +301,16 @@ namespace CysaVik.ViewModels
 
                 if (fileData != null)
                 {
-                    var stream = fileData.GetStream();
                     // The file is read completely only to test for emptiness; zero-length files
                     // are skipped, and the attachment itself is built from DataArray.
-                    if (ReadStream(stream).Length != 0)
+                    using (var stream = fileData.GetStream())
                     {
-                        // manejar el archivo
-                        Files.Add(fileData.FileName);
-                        AttachFile(fileData.FileName, fileData.DataArray);
+                        if (ReadStream(stream).Length != 0)
+                        {
+                            // manejar el archivo
+                            Files.Add(fileData.FileName);
+                            AttachFile(fileData.FileName, fileData.DataArray);
+                        }
                     }
                 }
             }
@@ -351,8 +352,7 @@ namespace CysaVik.ViewModels
         }
 
         /// <summary>
-        /// imageFile stays null when the camera or gallery returns nothing, so that case shows an
-        /// error instead of attaching.
+        /// A null imageFile shows an error instead of attaching.
         /// </summary>
         private void AttachIfImageFileExists()
         {
@@ -366,7 +366,8 @@ namespace CysaVik.ViewModels
             // "/storage/DCIM/abc.jpg" gives "abc.jpg".
             string fileName = GetFileName(imageFile.Path);
             Files.Add(fileName);
-            AttachFile(fileName, ReadStream(imageFile.GetStream()));
+            using (var stream = imageFile.GetStream())
+                AttachFile(fileName, ReadStream(stream));
         }
 
         /// <summary>

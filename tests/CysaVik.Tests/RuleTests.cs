@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using CysaVik.Controls;
 using CysaVik.Converters;
@@ -14,8 +17,8 @@ using static CysaVik.Models.Enumeration;
 namespace CysaVik.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: the new ticket's checks and attachments, the tab icon of a state
-    /// and StateLabel.
+    /// The rules the jobs rest on: the new ticket's checks and attachments, the services' failed
+    /// queries, the tab icon of a state and StateLabel.
     /// </summary>
     public class RuleTests : PhoneTest
     {
@@ -64,6 +67,46 @@ namespace CysaVik.Tests
             var ticket = (await new TicketService().GetAllById("cu21", UserType.Customer)).Single();
             Assert.Equal("LEEME", ticket.Files.Single().Name);
             Assert.Equal("", ticket.Files.Single().Extension);
+        }
+
+        [Fact]
+        public async Task AFailedQueryLeavesNoParametersForTheNextRequest()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/api/";
+            free.Stop();
+            var queries = new List<string>();
+            var server = new HttpListener();
+            server.Prefixes.Add(url);
+            server.Start();
+            _ = Task.Run(async () =>
+            {
+                while (server.IsListening)
+                {
+                    var context = await server.GetContextAsync();
+                    queries.Add(context.Request.Url.Query);
+                    context.Response.StatusCode = 500;
+                    context.Response.Close();
+                }
+            });
+            string backend = Environment.GetEnvironmentVariable("API_URL");
+            Environment.SetEnvironmentVariable("API_URL", url);
+            try
+            {
+                var tickets = new TicketService();
+                var users = new UserService();
+                Assert.Empty(await tickets.GetAllById("cu22", UserType.Customer));
+                await tickets.GetById("t22");
+                Assert.Empty(await users.GetAllByUserType(UserType.User));
+                await users.Add(new User());
+                Assert.Equal(new[] { "?id=cu22&userType=Customer", "", "?userType=User", "" }, queries);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("API_URL", backend);
+                server.Stop();
+            }
         }
 
         [Fact]

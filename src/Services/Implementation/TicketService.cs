@@ -39,10 +39,10 @@ namespace CysaVik.Services.Implementation
             // The key registered here must match the name passed to ExecutePut.
             _apiClient.AddObjectParameter("entity", entity);
             var response = await _apiClient.ExecutePut(Constants.API.Ticket, "entity");
+            _apiClient.CleanParameters();
             if (response.Status != HttpStatusCode.OK)
                 return false;
 
-            _apiClient.CleanParameters();
             // Unlike Add, which compares with 1, this tests Content as a boolean at runtime.
             if (response.Content)
                 return true;
@@ -80,11 +80,11 @@ namespace CysaVik.Services.Implementation
             // Any non-OK status yields an empty list, which looks the same as a user with no
             // tickets.
             var response = await _apiClient.ExecuteGet<List<Ticket>>(Constants.API.TicketByUser);
+            _apiClient.CleanParameters();
             if (response.Status != HttpStatusCode.OK)
                 return new List<Ticket>();
 
             var data = response.Content;
-            _apiClient.CleanParameters();
             return data;
         }
 

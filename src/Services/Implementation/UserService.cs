@@ -34,11 +34,11 @@ namespace CysaVik.Services.Implementation
             _apiClient.AddParameter("userType", userType);
 
             var response = await _apiClient.ExecuteGet<List<User>>(Constants.API.UserGetAllByUserType);
+            _apiClient.CleanParameters();
             if (response.Status != HttpStatusCode.OK)
                 return new List<User>();
 
             var data = response.Content;
-            _apiClient.CleanParameters();
             return data;
         }
     }
