@@ -40,8 +40,8 @@ namespace CysaVik.ViewModels
         }
 
         /// <summary>
-        /// File names shown in the list; each entry is added alongside an Attachment in
-        /// Ticket.Files, but removing an attachment through SelectedItem leaves its name here.
+        /// File names of the attachments; each entry is added and removed alongside an Attachment
+        /// in Ticket.Files.
         /// </summary>
         ObservableCollection<string> files = new ObservableCollection<string>();
         Ticket ticket = new Ticket();
@@ -92,7 +92,7 @@ namespace CysaVik.ViewModels
 
         private Attachment selectedItem;
         /// <summary>
-        /// Tapping an attachment removes it from Ticket.Files, then the selection is reset to null
+        /// Tapping an attachment removes it from Files and Ticket.Files, then the selection is reset to null
         /// so the same item can be tapped again; the null check stops the reset from recursing.
         /// </summary>
         public Attachment SelectedItem
@@ -108,6 +108,7 @@ namespace CysaVik.ViewModels
                 if (SelectedItem == null)
                     return;
 
+                Files.Remove(SelectedItem.Name);
                 Ticket.Files.Remove(SelectedItem);
                 SelectedItem = null;
             }
