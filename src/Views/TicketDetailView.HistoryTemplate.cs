@@ -37,7 +37,7 @@ namespace CysaVik.Views
 
 				var lblDate = new Label();
 				lblDate.SetBinding(Label.TextProperty, new Binding("DateCreated", stringFormat: "{0:MMM d yyyy}"));
-				lblDate.Style = this.FindResource("DetailItem") as Style;
+				lblDate.Style = this.GetResource("DetailItem") as Style;
 				// No column is set, so the date stays in column 0.
 				grid.Children.Add(lblDate);
 
@@ -45,15 +45,15 @@ namespace CysaVik.Views
 				// "h:mm tt" gives a 12-hour time without a leading zero, such as "3:07 PM".
 				lblTime.SetBinding(Label.TextProperty, new Binding("DateCreated", stringFormat: "{0:h:mm tt}"));
 				Grid.SetColumn(lblTime, 1);
-				lblTime.Style = this.FindResource("DetailItem") as Style;
+				lblTime.Style = this.GetResource("DetailItem") as Style;
 				grid.Children.Add(lblTime);
 
 				var lblState = new Label();
 				// If the converter resource is missing or is not an IValueConverter, the cast
 				// yields null and the raw state value is shown instead.
-				lblState.SetBinding(Label.TextProperty, new Binding("State", converter: this.FindResource("ConverterTicketStateToName") as IValueConverter));
+				lblState.SetBinding(Label.TextProperty, new Binding("State", converter: this.GetResource("ConverterTicketStateToName") as IValueConverter));
 				Grid.SetColumn(lblState, 2);
-				lblState.Style = this.FindResource("DetailItem") as Style;
+				lblState.Style = this.GetResource("DetailItem") as Style;
 				grid.Children.Add(lblState);
 
 				var content = new ContentView
@@ -65,25 +65,6 @@ namespace CysaVik.Views
 
 				return new ViewCell { View = content };
 			});
-		}
-
-		/// <summary>
-		/// Busca un recurso en la página y, si no existe, en la aplicación
-		/// </summary>
-		/// <param name="key">Clave del recurso</param>
-		/// <returns>Recurso encontrado o null</returns>
-		private object FindResource(string key)
-		{
-			object value;
-
-			// Page resources are checked first, so a key defined here overrides the application's.
-			if (this.Resources != null && this.Resources.TryGetValue(key, out value))
-				return value;
-
-			if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-				return value;
-
-			return null;
 		}
 	}
 }
