@@ -88,7 +88,7 @@ namespace CysaVik.ViewModels
             _sessionService.AddToSession("logged", "0");
             _sessionService.AddToSession("isOption", "0");
 
-            _identityService.DeleteUserDataAsync();
+            _identityService.DeleteUserData();
 
             // The stored user type picks the sign-out path: work accounts sign out of the identity
             // client, any other type is sent to the social sign-out. User is read here, so it must
@@ -107,8 +107,7 @@ namespace CysaVik.ViewModels
         
         public void GetUser()
         {
-            // The result is assigned directly, without awaiting, despite the Async name.
-            User = _identityService.GetUserDataAsync();
+            User = _identityService.GetUserData();
         }
 
 

@@ -72,8 +72,8 @@ namespace CysaVik.ViewModels
                     // Stored user data is deleted before the insert so only one current user
                     // remains, and the session is marked as logged only after that.
                     Constants.User = userAdd;
-                    _identityService.DeleteUserDataAsync();
-                    _identityService.InsertUserDataAsync(userAdd);
+                    _identityService.DeleteUserData();
+                    _identityService.InsertUserData(userAdd);
                     
                     _sessionService.AddToSession("logged", "1");
 

@@ -111,7 +111,7 @@ namespace CysaVik.ViewModels
             try
             {
                 IsBusy = true;
-                _user = _identityService.GetUserDataAsync();
+                _user = _identityService.GetUserData();
                 Email = _user.Email;
 
                 var customer = await _customerService.Login(_user);
@@ -187,7 +187,7 @@ namespace CysaVik.ViewModels
         private void OnLogged(User customer)
         {
             Constants.User = customer;
-            _identityService.InsertUserDataAsync(customer);
+            _identityService.InsertUserData(customer);
             _sessionService.AddToSession("logged", "1");
             NavigatePageCurrent(new HomeView());
         }

@@ -60,7 +60,7 @@ namespace CysaVik.ViewModels
             _ticketService = ServiceLocator.Current.GetInstance<ITicketService>();
             _identityService = ServiceLocator.Current.GetInstance<IIdentityService>();
 
-            _user = _identityService.GetUserDataAsync();
+            _user = _identityService.GetUserData();
             IsCustomer = _user.UserType == UserType.Customer;
             IsSupplier = _user.UserType == UserType.Supplier;
             IsUser = _user.UserType == UserType.User;

@@ -473,7 +473,7 @@ namespace CysaVik.ViewModels
         {
             // Constants.User is refreshed here because Insert reads its Id and Name for the
             // ticket's customer and creator.
-            Constants.User = _identityService.GetUserDataAsync();
+            Constants.User = _identityService.GetUserData();
 
             var products = await _productService.GetAll();
             // The placeholder at index 0 lines up with the index > 0 checks in SelectedIndex and

@@ -125,7 +125,7 @@ namespace CysaVik.ViewModels
         {
             try
             {
-                Constants.User = _identityService.GetUserDataAsync();
+                Constants.User = _identityService.GetUserData();
                 // The full ticket is fetched again by Id so its attachments are loaded.
                 var ticket = await _ticketService.GetById(_ticket.Id);
                 Ticket = ticket;

@@ -54,7 +54,7 @@ namespace CysaVik.ViewModels
         {
             // The current user is read from the identity service on each load rather than from
             // Constants.User.
-            User user =  _identityService.GetUserDataAsync();
+            User user =  _identityService.GetUserData();
             var tickets = await _ticketService.GetAllById(user.Id, UserType.User);
             Tickets = new ObservableCollection<Ticket>(tickets);
         }

@@ -208,7 +208,7 @@ namespace CysaVik.ViewModels
 
         public async Task OnLoad()
         {
-            Constants.User = _identityService.GetUserDataAsync();
+            Constants.User = _identityService.GetUserData();
             // Customers and suppliers get IsNew and IsUser; staff get IsUser false and IsNew keeps
             // its current value.
             if (Constants.User.UserType == UserType.Customer || Constants.User.UserType == UserType.Supplier)

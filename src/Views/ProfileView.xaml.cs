@@ -14,7 +14,7 @@ namespace CysaVik.Views
         public ProfileView()
         {
             InitializeComponent();
-            BindingContext = ServiceLocator.Current.GetInstance<IIdentityService>().GetUserDataAsync();
+            BindingContext = ServiceLocator.Current.GetInstance<IIdentityService>().GetUserData();
         }
     }
 }

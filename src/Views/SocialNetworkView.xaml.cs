@@ -66,8 +66,8 @@ namespace CysaVik.Views
                         ImageUrl = _user.ImageUrl
                     };
 
-                    _identityService.DeleteUserDataAsync();
-                    _identityService.InsertUserDataAsync(u);
+                    _identityService.DeleteUserData();
+                    _identityService.InsertUserData(u);
 
                     _sessionService.AddToSession("isOption", "1");
 

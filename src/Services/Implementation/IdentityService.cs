@@ -22,18 +22,18 @@ namespace CysaVik.Services.Implementation
             // ServiceLocator before this class is constructed.
             _sessionService = ServiceLocator.Current.GetInstance<ISessionService>();
         }
-        public void DeleteUserDataAsync(CancellationToken cancellationToken = default(CancellationToken))
+        public void DeleteUserData(CancellationToken cancellationToken = default(CancellationToken))
         {
             _sessionService.RemoveFromSession(Constants.UserKey);
         }
 
-        public User GetUserDataAsync(CancellationToken cancellationToken = default(CancellationToken))
+        public User GetUserData(CancellationToken cancellationToken = default(CancellationToken))
         {
             var userJson = _sessionService.GetFromSession(Constants.UserKey);
             return JsonConvert.DeserializeObject<User>(userJson);
         }
 
-        public User InsertUserDataAsync(User item, CancellationToken cancellationToken = default(CancellationToken))
+        public User InsertUserData(User item, CancellationToken cancellationToken = default(CancellationToken))
         {
             _sessionService.AddToSession(Constants.UserKey, JsonConvert.SerializeObject(item));
             return item;

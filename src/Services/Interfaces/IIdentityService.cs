@@ -5,8 +5,8 @@ namespace CysaVik.Services.Interfaces
 {
     public interface IIdentityService
     {
-        void DeleteUserDataAsync(CancellationToken cancellationToken = default(CancellationToken));
-        User GetUserDataAsync(CancellationToken cancellationToken = default(CancellationToken));
-        User InsertUserDataAsync(User item, CancellationToken cancellationToken = default(CancellationToken));
+        void DeleteUserData(CancellationToken cancellationToken = default(CancellationToken));
+        User GetUserData(CancellationToken cancellationToken = default(CancellationToken));
+        User InsertUserData(User item, CancellationToken cancellationToken = default(CancellationToken));
     }
 }
