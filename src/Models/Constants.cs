@@ -17,7 +17,7 @@ namespace CysaVik.Models
         public static User User;
 
         /// <summary>
-        /// These paths are relative to URL, which every service passes to ApiClient as its base.
+        /// These paths are relative to the base address that each service passes to ApiClient.
         /// </summary>
         public class API
         {

@@ -431,7 +431,7 @@ namespace CysaVik.ViewModels
                 // cleared in finally.
                 if (await Task.Run(async () => await Insert()))
                 {
-                    OnMessage("Se ha registrado su ticket.");
+                    OnMessage(Constants.Message.TicketOK);
                     NavigateGoBack();
                 }
                 else

@@ -77,7 +77,7 @@ namespace CysaVik.Views
                 }
             }
             catch (Exception error) {
-                await DisplayAlert(Constants.NameCompany, "Ocurrio un error", "OK");
+                await DisplayAlert(Constants.NameCompany, "Ocurrio un error", Constants.NameOK);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace CysaVik.Views
 
             BindingContext = viewModel = new TicketDetailViewModel(this);
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 var resolution = App.ResolutionResolver;
 

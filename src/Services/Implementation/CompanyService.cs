@@ -24,7 +24,7 @@ namespace CysaVik.Services.Implementation
 
         public async Task<List<Company>> GetAll()
         {
-            var response = await _apiClient.ExecuteGet<List<Company>>("company");
+            var response = await _apiClient.ExecuteGet<List<Company>>(Constants.API.Company);
             // Any status other than 200 OK yields an empty list rather than null, so callers can
             // enumerate the result without a null check.
             if (response.Status != HttpStatusCode.OK)

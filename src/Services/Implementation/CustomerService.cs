@@ -24,7 +24,7 @@ namespace CysaVik.Services.Implementation
         /// </summary>
         public async Task<User> Add(User entity)
         {
-            var response = await _apiClient.ExecutePost<User>("customer", entity);
+            var response = await _apiClient.ExecutePost<User>(Constants.API.Customer, entity);
             if (response.Status != HttpStatusCode.OK)
             {
                 return null;
@@ -39,7 +39,7 @@ namespace CysaVik.Services.Implementation
         /// </summary>
         public async Task<User> Login(User entity)
         {
-            var response = await _apiClient.ExecutePost<User>("customer/login", entity);
+            var response = await _apiClient.ExecutePost<User>(Constants.API.CustomerLogin, entity);
             if (response.Status != HttpStatusCode.OK)
             {
                 return null;

@@ -21,7 +21,7 @@ namespace CysaVik.Services.Implementation
 
         public async Task<List<Product>> GetAll()
         {
-            var response = await _apiClient.ExecuteGet<List<Product>>("product");
+            var response = await _apiClient.ExecuteGet<List<Product>>(Constants.API.Product);
             // Any status other than 200 OK yields an empty list, never null, so an empty product
             // list may also mean the request failed.
             if (response.Status != HttpStatusCode.OK)
