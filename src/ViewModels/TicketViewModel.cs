@@ -127,8 +127,7 @@ namespace CysaVik.ViewModels
             {
                 Constants.User = _identityService.GetUserData();
                 // The full ticket is fetched again by Id so its attachments are loaded.
-                var ticket = await _ticketService.GetById(_ticket.Id);
-                Ticket = ticket;
+                Ticket = await _ticketService.GetById(_ticket.Id);
                 
                 OnFilters(true);
             }

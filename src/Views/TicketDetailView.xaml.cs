@@ -20,15 +20,10 @@ namespace CysaVik.Views
 
             if (Device.RuntimePlatform == Device.Android)
             {
-                var resolution = App.ResolutionResolver;
-
                 // On Android the sizes are converted to pixels for the device's resolution; other
                 // platforms take them as they stand.
-                var radius = resolution.ConvertToPx(6);
-                var barHeight = resolution.ConvertToPx(4);
-
-                Status.StatusCircleRadius = radius;
-                Status.StatusBarHeight = barHeight;
+                Status.StatusCircleRadius = App.ResolutionResolver.ConvertToPx(6);
+                Status.StatusBarHeight = App.ResolutionResolver.ConvertToPx(4);
             }
             else
             {

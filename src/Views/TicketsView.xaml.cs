@@ -21,10 +21,9 @@ namespace CysaVik.Views
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            string name = e.PropertyName;
             // Only filter changes affect the icons; other view-model notifications pass through
             // untouched.
-            if (name == "SelectedFilterIndex")
+            if (e.PropertyName == "SelectedFilterIndex")
             {
                 // Exactly one active icon stays visible; the inactive icons and StateLabel colors
                 // follow it through bindings in the XAML. Values outside the three states leave

@@ -84,8 +84,7 @@ namespace CysaVik.Services.Implementation
             if (response.Status != HttpStatusCode.OK)
                 return new List<Ticket>();
 
-            var data = response.Content;
-            return data;
+            return response.Content;
         }
 
         public async Task<Ticket> GetById(string id)

@@ -38,8 +38,7 @@ namespace CysaVik.Services.Implementation
             if (response.Status != HttpStatusCode.OK)
                 return new List<User>();
 
-            var data = response.Content;
-            return data;
+            return response.Content;
         }
     }
 }
