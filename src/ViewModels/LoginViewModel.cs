@@ -47,7 +47,7 @@ namespace CysaVik.ViewModels
 
                 // Graph may leave fields empty; they become "" so that later code gets strings,
                 // though Email and UserCreated are copied as they come.
-                var us = new User
+                var localUser = new User
                 {
                     Id = user.Id,
                     AppId = "",
@@ -65,7 +65,7 @@ namespace CysaVik.ViewModels
 
 
                 // A null result from Add counts as a failed sign-in and shows "Error Login".
-                var userAdd = await _userService.Add(us);
+                var userAdd = await _userService.Add(localUser);
 
                 if (userAdd != null)
                 {
@@ -86,7 +86,7 @@ namespace CysaVik.ViewModels
 
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 OnMessageError();
             }

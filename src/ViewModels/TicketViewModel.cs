@@ -142,9 +142,9 @@ namespace CysaVik.ViewModels
         /// whose extension is exactly none of them. The tests differ, so an extension like "jpg2"
         /// appears in both lists.
         /// </summary>
-        public void OnFilters(bool isFirts)
+        public void OnFilters(bool images)
         {
-            if (isFirts)
+            if (images)
                 Files = new List<Attachment>(Ticket.Files.Where(x => x.Extension.ToLower().Contains("jpg") || x.Extension.ToLower().Contains("jpeg") || x.Extension.ToLower().Contains("png")).ToList());
             else
                 Files = new List<Attachment>(Ticket.Files.Where(x => x.Extension.ToLower() != "jpg" && x.Extension.ToLower() != "jpeg" && x.Extension.ToLower() != "png").ToList());

@@ -43,31 +43,31 @@ namespace CysaVik.Views
         {
             try
             {
-                var _user = await _facebookManager.Login();
+                var socialUser = await _facebookManager.Login();
 
                 // A null user leaves this page open and shows no alert.
-                if (_user != null)
+                if (socialUser != null)
                 {
                     // The local Id is a fresh Guid, and the network's own id goes in AppId. Fields
                     // the network does not supply are empty strings, not null.
-                    var u = new User
+                    var user = new User
                     {
                         Id = Guid.NewGuid().ToString(),
-                        AppId = _user.Id,
-                        Name = _user.Name,
-                        Email = _user.Email,
+                        AppId = socialUser.Id,
+                        Name = socialUser.Name,
+                        Email = socialUser.Email,
                         LastName = "",
                         SecondLastName = "",
                         Password = "",
                         UserType = UserType.Customer,
                         UserCharge = "",
                         NameCompany ="",
-                        UserCreated = _user.Name,
-                        ImageUrl = _user.ImageUrl
+                        UserCreated = socialUser.Name,
+                        ImageUrl = socialUser.ImageUrl
                     };
 
                     _identityService.DeleteUserData();
-                    _identityService.InsertUserData(u);
+                    _identityService.InsertUserData(user);
 
                     _sessionService.AddToSession("isOption", "1");
 
@@ -76,7 +76,7 @@ namespace CysaVik.Views
                     Application.Current.MainPage = new OptionsView();
                 }
             }
-            catch (Exception error) {
+            catch (Exception) {
                 await DisplayAlert(Constants.NameCompany, "Ocurrio un error", Constants.NameOK);
             }
         }
