@@ -22,7 +22,7 @@ namespace CysaVik.ViewModels
         //Interfaces
         private readonly IIdentityService _identityService;
         private readonly ISessionService _sessionService;
-        private readonly IFacebookManager _facebookService;
+        private readonly IFacebookManager _facebookManager;
 
        
         private User user;
@@ -69,7 +69,7 @@ namespace CysaVik.ViewModels
             _sessionService = ServiceLocator.Current.GetInstance<ISessionService>();
             // Resolved through Xamarin.Forms DependencyService rather than the service locator, so
             // each platform must register its own implementation.
-            _facebookService = DependencyService.Get<IFacebookManager>();
+            _facebookManager = DependencyService.Get<IFacebookManager>();
 
             LogoutCommand = new Command(OnLogout);
 
@@ -99,7 +99,7 @@ namespace CysaVik.ViewModels
             }
             else
             {
-                await _facebookService.LogOut();
+                await _facebookManager.LogOut();
             }
             NavigatePageCurrent(new LoginView());
 
